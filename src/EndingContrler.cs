@@ -447,8 +447,8 @@ public class EndingContrler : MonoBehaviour
     private void setAdsButton()
     {
         adsButton.interactable = SA.Common.Pattern.Singleton<AdsContrler>.Instance.isAble;
-        // Listeners are added on every enable and only cleared in finishAds, so they pile up until
-        // an ad finishes.
+        // Removed before it is added, so one listener stays however often the ending opens.
+        adsButton.onClick.RemoveListener(showAds);
         adsButton.onClick.AddListener(showAds);
     }
 

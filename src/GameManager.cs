@@ -231,9 +231,7 @@ public class GameManager : SA.Common.Pattern.Singleton<GameManager> {
 				warControl();
 				break;
 			}
-		}
-
-		if(checkHard()) { //어려움
+		} else if(checkHard()) { //어려움
 			switch(currentStatus) {
 			case calamity.FLOOD:
 				current.food += disasterStatMinusT(135.0f, ability.farming) * effectScale * 1.35f;
