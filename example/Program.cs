@@ -13,7 +13,11 @@ public static class Program
         Scene.Load();
         Player.Frame();
         string line;
-        while (!Player.hasQuit && (line = Console.ReadLine()) != null) Run(line);
+        while (!Player.hasQuit && (line = Console.ReadLine()) != null)
+        {
+            try { Run(line); }
+            catch (Exception e) { Console.WriteLine("error: " + e.GetType().Name + ": " + e.Message); }
+        }
         if (!Player.hasQuit) Application.Quit();
     }
 
@@ -21,25 +25,18 @@ public static class Program
     {
         string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return;
-        try
+        switch (words[0])
         {
-            switch (words[0])
-            {
-                case "tap": Tap(words[1]); break;
-                case "slide": Slide(words[1], float.Parse(words[2], CultureInfo.InvariantCulture)); break;
-                case "back": Input.Press(KeyCode.Escape); break;
-                case "wait": Player.Wait(float.Parse(words[1], CultureInfo.InvariantCulture)); return;
-                case "screen": Show(); break;
-                case "pause": Player.Pause(true); Player.Pause(false); break;
-                case "quit": Application.Quit(); return;
-                default: Console.WriteLine("unknown command: " + line); return;
-            }
-            Player.Frame();
+            case "tap": Tap(words[1]); break;
+            case "slide": Slide(words[1], float.Parse(words[2], CultureInfo.InvariantCulture)); break;
+            case "back": Input.Press(KeyCode.Escape); break;
+            case "wait": Player.Wait(float.Parse(words[1], CultureInfo.InvariantCulture)); return;
+            case "screen": Show(); break;
+            case "pause": Player.Pause(true); Player.Pause(false); break;
+            case "quit": Application.Quit(); return;
+            default: Console.WriteLine("unknown command: " + line); return;
         }
-        catch (Exception e)
-        {
-            Console.WriteLine("error: " + e.GetType().Name + ": " + e.Message);
-        }
+        Player.Frame();
     }
 
     /// <summary>The active component whose path is NAME or ends with "/NAME".</summary>

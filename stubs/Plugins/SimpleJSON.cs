@@ -148,7 +148,7 @@ namespace SimpleJSON
             switch (kind)
             {
                 case Kind.Object:
-                    return "{" + string.Join(",", members.Select(m => JsonSerializer.Serialize(m.Key) + ":" + m.Value)) + "}";
+                    return "{" + string.Join(",", members.Select(m => JsonSerializer.Serialize(m.Key) + ":" + m.Value.ToString())) + "}";
                 case Kind.Array:
                     return "[" + string.Join(",", items) + "]";
                 case Kind.String:

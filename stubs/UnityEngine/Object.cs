@@ -32,14 +32,20 @@ namespace UnityEngine
             GameObject go = obj as GameObject;
             if (go == null) { obj.destroyed = true; return; }
             if (go.activeInHierarchy) Player.Deactivate(go);
-            foreach (GameObject g in go.Subtree(false)) g.destroyed = true;
+            go.MarkDestroyed();
             go.transform.SetParent(null);
             Player.roots.Remove(go);
         }
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            return Player.Live().OfType<T>().FirstOrDefault();
+            return FindObjectsOfType<T>().FirstOrDefault();
+        }
+
+        /// <summary>The components of objects active in the hierarchy, in hierarchy order.</summary>
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            return Player.Live().OfType<T>().ToArray();
         }
     }
 
@@ -95,7 +101,7 @@ namespace UnityEngine
             Component component = (Component)Activator.CreateInstance(type, true);
             component.gameObject = this;
             components.Add(component);
-            if (!Player.building && activeInHierarchy) Player.Activate(this);
+            if (activeInHierarchy) Player.Activate(this);
             return component;
         }
 
@@ -123,6 +129,16 @@ namespace UnityEngine
                 received |= Player.Call(component, methodName);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 throw new InvalidOperationException("SendMessage " + methodName + " has no receiver on " + name);
+        }
+
+        /// <summary>Marks this object, what lies below it and their components as destroyed.</summary>
+        internal void MarkDestroyed()
+        {
+            foreach (GameObject g in Subtree(false))
+            {
+                g.destroyed = true;
+                foreach (Component component in g.components) component.destroyed = true;
+            }
         }
 
         /// <summary>This object and its descendants; with onlyActive, only those active in the hierarchy.</summary>

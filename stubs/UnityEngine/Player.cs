@@ -29,8 +29,7 @@ namespace UnityEngine
         /// </summary>
         public static void Load(Action build)
         {
-            foreach (GameObject root in roots.ToList())
-                foreach (GameObject g in root.Subtree(false)) g.destroyed = true;
+            foreach (GameObject root in roots.ToList()) root.MarkDestroyed();
             roots.Clear();
             coroutines.Clear();
             invokes.Clear();
@@ -52,6 +51,7 @@ namespace UnityEngine
 
         internal static void Activate(GameObject go)
         {
+            if (building) return;
             Enable(go.Subtree(true).SelectMany(g => g.components).ToList());
         }
 
@@ -79,6 +79,7 @@ namespace UnityEngine
         /// <summary>Calls OnDisable and stops the coroutines of each component that was shown.</summary>
         internal static void Deactivate(List<Component> components)
         {
+            if (building) return;
             foreach (Behaviour b in components.OfType<Behaviour>())
             {
                 if (!b.live) continue;
