@@ -239,7 +239,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         private Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
@@ -269,11 +269,6 @@ namespace UnityEngine
         public Transform FindChild(string childName)
         {
             return children.FirstOrDefault(c => c.gameObject.name == childName);
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return children.GetEnumerator();
         }
     }
 
