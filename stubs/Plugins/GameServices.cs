@@ -40,7 +40,7 @@ public class GooglePlayManager : Singleton<GooglePlayManager>
 
 public class UM_GameServiceManager : Singleton<UM_GameServiceManager>
 {
-    public readonly Dictionary<string, long> scores = new Dictionary<string, long>();
+    private readonly Dictionary<string, long> scores = new Dictionary<string, long>();
 
     public void Connect()
     {

@@ -26,12 +26,9 @@ namespace I2.Loc
 
     public class Localize : MonoBehaviour
     {
-        public string Term;
-
         /// <summary>Puts the term's text into the Text on this object.</summary>
         public void SetTerm(string primary)
         {
-            Term = primary;
             GetComponent<Text>().text = ScriptLocalization.Get(primary);
         }
     }

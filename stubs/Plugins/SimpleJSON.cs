@@ -97,8 +97,6 @@ namespace SimpleJSON
 
         public int Count { get { return kind == Kind.Array ? items.Count : members.Count; } }
 
-        public string Value { get { return value; } }
-
         public int AsInt
         {
             get { return (int)AsFloat; }
