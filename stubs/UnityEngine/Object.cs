@@ -85,7 +85,7 @@ namespace UnityEngine
             else
             {
                 bool was = activeInHierarchy;
-                List<Component> shown = was ? Subtree(true).SelectMany(g => g.components).ToList() : null;
+                List<Component> shown = was ? Shown() : null;
                 active = false;
                 if (was) Player.Deactivate(shown);
             }
@@ -113,7 +113,7 @@ namespace UnityEngine
         /// <summary>Inactive objects and what lies below them are skipped, as in Unity.</summary>
         public T[] GetComponentsInChildren<T>()
         {
-            return Subtree(true).SelectMany(g => g.components).OfType<T>().ToArray();
+            return Shown().OfType<T>().ToArray();
         }
 
         public void SendMessage(string methodName)
@@ -129,6 +129,12 @@ namespace UnityEngine
                 received |= Player.Call(component, methodName);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 throw new InvalidOperationException("SendMessage " + methodName + " has no receiver on " + name);
+        }
+
+        /// <summary>The components of this object and its descendants that are active in the hierarchy.</summary>
+        internal List<Component> Shown()
+        {
+            return Subtree(true).SelectMany(g => g.components).ToList();
         }
 
         /// <summary>Marks this object, what lies below it and their components as destroyed.</summary>

@@ -46,13 +46,19 @@ namespace UnityEngine
         /// <summary>Every component in an object active in the hierarchy.</summary>
         internal static IEnumerable<Component> Live()
         {
-            return roots.ToList().SelectMany(r => r.Subtree(true)).SelectMany(g => g.components.ToList());
+            return roots.ToList().SelectMany(r => r.Shown());
+        }
+
+        /// <summary>The behaviours that are enabled in objects active in the hierarchy.</summary>
+        private static List<Behaviour> Running()
+        {
+            return Live().OfType<Behaviour>().Where(b => b.live).ToList();
         }
 
         internal static void Activate(GameObject go)
         {
             if (building) return;
-            Enable(go.Subtree(true).SelectMany(g => g.components).ToList());
+            Enable(go.Shown());
         }
 
         private static void Enable(List<Component> components)
@@ -73,7 +79,7 @@ namespace UnityEngine
 
         internal static void Deactivate(GameObject go)
         {
-            Deactivate(go.Subtree(true).SelectMany(g => g.components).ToList());
+            Deactivate(go.Shown());
         }
 
         /// <summary>Calls OnDisable and stops the coroutines of each component that was shown.</summary>
@@ -94,7 +100,7 @@ namespace UnityEngine
         public static void Frame()
         {
             frame++;
-            List<Behaviour> shown = Live().OfType<Behaviour>().Where(b => b.live).ToList();
+            List<Behaviour> shown = Running();
             foreach (Behaviour b in shown)
             {
                 if (b.started || !b.live) continue;
@@ -126,14 +132,12 @@ namespace UnityEngine
 
         public static void Pause(bool paused)
         {
-            foreach (Behaviour b in Live().OfType<Behaviour>().Where(b => b.live).ToList())
-                Call(b, "OnApplicationPause", paused);
+            foreach (Behaviour b in Running()) Call(b, "OnApplicationPause", paused);
         }
 
         internal static void Quit()
         {
-            foreach (Behaviour b in Live().OfType<Behaviour>().Where(b => b.live).ToList())
-                Call(b, "OnApplicationQuit");
+            foreach (Behaviour b in Running()) Call(b, "OnApplicationQuit");
             hasQuit = true;
         }
 
