@@ -106,20 +106,28 @@ public class JobTests : Play
         Game.current.setValue(100000, 5000, 5000, 0);
         for (int i = 0; i < 300 && Game.currentStatus == GameManager.calamity.NORMAL; i++) Run("tap farming");
         Assert.NotEqual(GameManager.calamity.NORMAL, Game.currentStatus);
-        Assert.True(Shown("alarmModal"));
-        Assert.EndsWith(" is coming!", Text("warningText"));
+        Assert.Equal(GameManager.calamity.WAR, Game.currentStatus);
+        Assert.Equal("War is coming!", Text("warningText"));
+        int[] allPollution = { 8, 9 };
+        Assert.Equal(allPollution, Rows("alarmModal"));
 
         Run("wait 1", "tap okButton");
         Assert.False(Shown("alarmModal"));
         Assert.True(Shown("disasterModal"));
         Assert.True(Shown("condition"));
-        Assert.Contains(Enumerable.Range(0, 10), i => Shown("disasterModal/statList" + i));
+        Assert.Equal(allPollution, Rows("disasterModal"));
         int left = Game.disasterTurn;
         Run("back", "tap environment");
         Assert.Equal(left - 1, Game.disasterTurn);
         for (int i = 1; i < left; i++) Run("tap environment");
         Assert.Equal(GameManager.calamity.NORMAL, Game.currentStatus);
         Assert.False(Shown("condition"));
+    }
+
+    /// <summary>The rows of what a disaster lowers that the modal shows, by the order of DisasterModal.minus.</summary>
+    private static int[] Rows(string modal)
+    {
+        return Enumerable.Range(0, 10).Where(i => Shown(modal + "/statList" + i)).ToArray();
     }
 
     [Fact]
@@ -140,7 +148,7 @@ public class JobTests : Play
         Assert.False(Shown("rewardModal"));
         Assert.Equal(farming + 5, Game.ability.farming);
         Assert.Equal(1, Game.ability.shield);
-        Assert.EndsWith("/" + quest.quest.maxCount, Text("questCount"));
+        Assert.Equal("0/" + quest.quest.maxCount, Text("questCount"));
     }
 
     [Fact]
@@ -202,20 +210,35 @@ public class JobTests : Play
     [Fact]
     public void Save_each_hundred_turns_and_on_pause_then_continue_in_a_later_run()
     {
-        NewGame("beginnerBtn");
+        Save.isUnlimited = true;
+        Load();
+        NewGame("unlimitedBtn");
         Game.turn = 99;
         Run("tap farming");
         Assert.Equal(100, Save.GetSaveFile()["turn"].AsInt);
-        Run("wait 3", "tap farming", "pause");
-        Assert.Equal(101, Save.GetSaveFile()["turn"].AsInt);
+        Run("wait 3", "tap farming");
         float population = Game.current.population;
+        Game.currentStatus = GameManager.calamity.EPIDEMIC;
+        Game.disasterTurn = 7;
+        Game.effectScale = 0.5f;
+        Game.useAds = true;
+        Game.defensedCount = 2;
+        Game.movePlanet = 1;
+        Game.planet.food = 1.2f;
+        Game.max.food = 4321;
+        Object.FindObjectOfType<QuestContrler>().quest = new Quest { level = 1, pos = 3, count = 1, maxCount = 2 };
+        Run("pause");
+        Assert.Equal(101, Save.GetSaveFile()["turn"].AsInt);
 
         Load();
         Assert.Equal("Continue", Text("start/label"));
         Run("tap start", "wait 2");
         Assert.True(Shown("MAIN"));
         Assert.Equal("101", Text("resource/turn"));
-        Assert.Equal(population, Game.current.population);
+        Assert.Equal(new object[] { GameManager.gameMode.UNLIMITED, population, GameManager.calamity.EPIDEMIC, 7, 0.5f, true, 2, 1, 1.2f, 4321f },
+            new object[] { Game.modeType, Game.current.population, Game.currentStatus, Game.disasterTurn, Game.effectScale, Game.useAds, Game.defensedCount, Game.movePlanet, Game.planet.food, Game.max.food });
+        Assert.Equal("Send supplies", Text("questText"));
+        Assert.Equal("1/2", Text("questCount"));
     }
 
     [Fact]
@@ -230,7 +253,7 @@ public class JobTests : Play
         Run("tap environment");
         Assert.True(Shown("movePlanetModal"));
         string offer = Text("leftPlanetText");
-        Assert.StartsWith("●", offer);
+        Assert.Equal("●  Food - 20 %\n●  Money + 20 %\n●  Pollution + 20 %\n●  Disaster chance + 10 %", offer);
         Run("wait 2", "tap movePlanetModal/adsButton");
         Assert.NotEqual(offer, Text("leftPlanetText"));
         Assert.False(Tappable("movePlanetModal/adsButton"));
@@ -264,7 +287,7 @@ public class JobTests : Play
             Run("tap resetButton");
             Assert.Equal("You got a tip!", Text("ENDING/title"));
         }
-        Assert.Matches(@"\+\d+$", Text("tipStat"));
+        Assert.Equal("Protection+1", Text("tipStat"));
         Run("tap resetButton");
         Assert.True(Shown("START"));
         Assert.Equal("Start", Text("start/label"));
@@ -298,14 +321,31 @@ public class JobTests : Play
     [Fact]
     public void Back_closes_the_open_modal_else_the_exit_modal_quits_and_saves()
     {
-        NewGame("beginnerBtn");
-        Run("tap farming", "tap statsButton", "back");
+        Save.isUnlimited = true;
+        Load();
+        NewGame("unlimitedBtn");
+        Run("tap farming", "tap farming", "tap farming", "tap statsButton", "back");
         Assert.False(Shown("stats"));
+        Run("tap shopButton", "tap shop/adsButton", "tap shop/adsButton", "tap shop/adsButton", "tap shop/adsButton", "back");
+        Assert.False(Shown("shop"));
+        // Each modal inside the shop hands the back key back to the shop.
+        foreach ((string taps, string inner) in new[] { ("buyPopulation", "questionModalObject"), ("buyPopulation questionModalButton", "boughtModal"), ("inAppButton", "inAppModal") })
+        {
+            Run(("shopButton " + taps).Split(' ').Select(t => "tap " + t).ToArray());
+            Assert.True(Shown(inner));
+            Run("back");
+            Assert.False(Shown(inner));
+            Assert.True(Shown("shop"));
+            Run("back");
+            Assert.False(Shown("shop"));
+            Assert.False(Shown("exitModal"));
+        }
         Run("back");
         Assert.True(Shown("exitModal"));
         Run("tap confirm");
         Assert.True(Player.hasQuit);
-        Assert.Equal(1, Save.GetSaveFile()["turn"].AsInt);
+        Assert.Equal(3, Save.GetSaveFile()["turn"].AsInt);
+        Assert.Equal(3, Save.maxTurn);
     }
 
     [Fact]

@@ -8,7 +8,6 @@ public enum GPAchievementType { TYPE_STANDARD, TYPE_INCREMENTAL }
 
 public class GPAchievement
 {
-    public string Id;
     public GPAchievementType Type = GPAchievementType.TYPE_INCREMENTAL;
     public int TotalSteps = 100;
     public int CurrentSteps;
@@ -20,7 +19,7 @@ public class GooglePlayManager : Singleton<GooglePlayManager>
 
     public GPAchievement GetAchievement(string achievementId)
     {
-        if (!achievements.ContainsKey(achievementId)) achievements[achievementId] = new GPAchievement { Id = achievementId };
+        if (!achievements.ContainsKey(achievementId)) achievements[achievementId] = new GPAchievement();
         return achievements[achievementId];
     }
 

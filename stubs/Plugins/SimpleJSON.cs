@@ -85,17 +85,9 @@ namespace SimpleJSON
             }
         }
 
-        public JSONNode this[int aIndex]
-        {
-            get { return kind == Kind.Array ? items[aIndex] : members[aIndex].Value; }
-            set
-            {
-                if (kind == Kind.Array) items[aIndex] = value;
-                else members[aIndex] = new KeyValuePair<string, JSONNode>(members[aIndex].Key, value);
-            }
-        }
+        public JSONNode this[int aIndex] { get { return items[aIndex]; } }
 
-        public int Count { get { return kind == Kind.Array ? items.Count : members.Count; } }
+        public int Count { get { return items.Count; } }
 
         public int AsInt
         {

@@ -15,7 +15,6 @@ public class UM_PurchaseResult
 
 public class UM_InAppProduct
 {
-    public string id;
     public string LocalizedPrice;
 }
 
@@ -40,8 +39,9 @@ public static class UM_InAppPurchaseManager
 {
     public static UM_InAppClient Client = new UM_InAppClient();
 
+    /// <summary>jewel700, jewel5000 and jewel10000, in the order of the shop's purchase buttons.</summary>
     public static List<UM_InAppProduct> InAppProducts = new List<UM_InAppProduct> {
-        new UM_InAppProduct { id = "jewel700", LocalizedPrice = "$1.09" },
-        new UM_InAppProduct { id = "jewel5000", LocalizedPrice = "$5.49" },
-        new UM_InAppProduct { id = "jewel10000", LocalizedPrice = "$10.99" } };
+        new UM_InAppProduct { LocalizedPrice = "$1.09" },
+        new UM_InAppProduct { LocalizedPrice = "$5.49" },
+        new UM_InAppProduct { LocalizedPrice = "$10.99" } };
 }

@@ -107,7 +107,7 @@ namespace UnityEngine
     {
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
-        /// <summary>Sends OnApplicationQuit, then the player ends.</summary>
+        /// <summary>Sends OnApplicationQuit, disables every object, then the player ends.</summary>
         public static void Quit()
         {
             Player.Quit();
@@ -181,12 +181,9 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public float speed = 1;
-        public int state { get; private set; } = -1;
 
-        public void Play(int stateNameHash)
-        {
-            state = stateNameHash;
-        }
+        /// <summary>Nothing is drawn, so playing a state does nothing.</summary>
+        public void Play(int stateNameHash) { }
     }
 
     public static class JsonUtility

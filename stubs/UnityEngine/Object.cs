@@ -250,11 +250,7 @@ namespace UnityEngine
         private Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
 
-        public Transform parent
-        {
-            get { return parentTransform; }
-            set { SetParent(value); }
-        }
+        public Transform parent { get { return parentTransform; } }
 
         public void SetParent(Transform newParent)
         {
@@ -264,8 +260,6 @@ namespace UnityEngine
             if (newParent != null) newParent.children.Add(this);
             else Player.roots.Add(gameObject);
         }
-
-        public int childCount { get { return children.Count; } }
 
         public Transform GetChild(int index)
         {

@@ -1,11 +1,11 @@
 // Stand-in for the Unity player loop: loads a scene that the host builds, steps frames on virtual
-// time (Start, Update, coroutines, Invoke), and sends the application messages.
+// time (Start, Update, coroutines, Invoke), and sends the application messages. A message or
+// coroutine that throws is logged as one line and the engine goes on, as Unity does.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 
 namespace UnityEngine
 {
@@ -135,9 +135,11 @@ namespace UnityEngine
             foreach (Behaviour b in Running()) Call(b, "OnApplicationPause", paused);
         }
 
+        /// <summary>OnApplicationQuit, then every object is disabled, as when Unity's player closes.</summary>
         internal static void Quit()
         {
             foreach (Behaviour b in Running()) Call(b, "OnApplicationQuit");
+            Deactivate(Running().ToList<Component>());
             hasQuit = true;
         }
 
@@ -154,7 +156,9 @@ namespace UnityEngine
             c.waitFor = null;
             c.resumeAt = time;
             c.startFrame = frame;
-            if (!c.routine.MoveNext()) { c.done = true; return; }
+            try { c.done = !c.routine.MoveNext(); }
+            catch (Exception e) { Log(e); c.done = true; }
+            if (c.done) return;
             if (c.routine.Current is WaitForSeconds wait) c.resumeAt = time + wait.seconds;
             else if (c.routine.Current is Coroutine other) c.waitFor = other;
         }
@@ -175,14 +179,23 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>Calls a message by name, found on the class or a base class; false when it has none.</summary>
+        /// <summary>
+        /// Calls a message by name, found on the class or a base class; false when it has none. A
+        /// message that throws is logged and play goes on, as in Unity.
+        /// </summary>
         internal static bool Call(object target, string name, params object[] args)
         {
             MethodInfo method = Find(target.GetType(), name, args.Length);
             if (method == null) return false;
             try { method.Invoke(target, args); }
-            catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+            catch (TargetInvocationException e) { Log(e.InnerException); }
             return true;
+        }
+
+        /// <summary>One line, as Debug.LogException prints it.</summary>
+        private static void Log(Exception e)
+        {
+            Console.WriteLine(e.GetType().Name + ": " + e.Message);
         }
     }
 
