@@ -105,7 +105,6 @@ public class JobTests : Play
         Game.ability.cityLevel = 4;
         Game.current.setValue(100000, 5000, 5000, 0);
         for (int i = 0; i < 300 && Game.currentStatus == GameManager.calamity.NORMAL; i++) Run("tap farming");
-        Assert.NotEqual(GameManager.calamity.NORMAL, Game.currentStatus);
         Assert.Equal(GameManager.calamity.WAR, Game.currentStatus);
         Assert.Equal("War is coming!", Text("warningText"));
         int[] allPollution = { 8, 9 };
