@@ -228,8 +228,8 @@ public class EndingContrler : MonoBehaviour
         title.text = getUnlimitEndTitle();
         moveSpace.text = status.movePlanet.ToString();
         scoreText.text = score.ToString("#0");
-        // maxScore is overwritten before the compare below, so the compare always passes and every
-        // non-debug score gets submitted.
+        // The maxScore setter keeps only a higher score, so the compare below passes only for a
+        // new best (or a tie), and only that gets submitted.
         save.maxScore = score;
         maxScoreText.text = save.maxScore.ToString("#0");
         unlimitedMode.SetActive(true);

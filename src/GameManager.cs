@@ -322,7 +322,7 @@ public class GameManager : SA.Common.Pattern.Singleton<GameManager> {
 		current.money -= disasterMinus;
 		current.population -= disasterMinus;
 		current.food -= disasterMinus;
-		current.pollution += 10.0f + (ability.cityLevel * 2) + before.population * 0.02f * effectScale * ((checkBeginner()) ? 0.75f : checkHard()? 1.35f : 1.0f) * planet.disasterFig;
+		current.pollution += (10.0f + (ability.cityLevel * 2) + before.population * 0.02f) * effectScale * ((checkBeginner()) ? 0.75f : checkHard()? 1.35f : planet.disasterFig);
 		ability.farming -= statMinus;
 		ability.technique -= statMinus;
 		ability.protection -= statMinus;

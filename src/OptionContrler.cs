@@ -69,7 +69,7 @@ public class OptionContrler : MonoBehaviour {
 
         setMusicSlider(musicValue);
         setEffectSlider(effectValue);
-        rumbleBtn.isOn = save.rumbleOFF;
+        rumbleBtn.SetIsOnWithoutNotify(save.rumbleOFF);
         rumbleBtn.image.sprite = save.rumbleOFF ?  rumbleImg[0] : rumbleImg[1];
     }
 

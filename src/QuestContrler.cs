@@ -109,6 +109,9 @@ public class QuestContrler : MonoBehaviour {
             case "PROTECTION":
                 status.ability.protection += count;
                 break;
+            case "SHIELD":
+                status.ability.shield += count;
+                break;
             case "ENVIRONMENT":
                 status.ability.environment += count;
                 break;

@@ -102,6 +102,11 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(value);
             }
         }
+
+        public void SetIsOnWithoutNotify(bool value)
+        {
+            this.value = value;
+        }
     }
 
     public class Slider : Selectable
