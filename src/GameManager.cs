@@ -364,11 +364,11 @@ public class GameManager : SA.Common.Pattern.Singleton<GameManager> {
 
 	public float pollutionCalc() {
 		if(checkUnlimited()) {
-			return 3500.0f * (1.0f + (float)(ability.cityLevel) * 1.25f);
+			return 3500.0f * (1.0f + ability.cityLevel * 1.25f);
 		} else if(checkBeginner()) {
-			return 5000.0f * (1.0f + (float)(ability.cityLevel) * 1.25f);
+			return 5000.0f * (1.0f + ability.cityLevel * 1.25f);
 		}
-		return 4500.0f * (1.0f + (float)(ability.cityLevel) * 1.25f);
+		return 4500.0f * (1.0f + ability.cityLevel * 1.25f);
 	}
 
 	private void Update () {

@@ -310,7 +310,7 @@ public class MainContrler : MonoBehaviour
 	}
 
 	/*================================*/
-	/*		New Functions for Phase2  */
+	/*		Unlimited Functions       */
 	/*================================*/
 
 	void farmingT ()
@@ -580,9 +580,9 @@ public class MainContrler : MonoBehaviour
 	void buttonInteractive (bool active, int pos)
 	{
 		if (active)
-			buttonList [pos].GetComponent<UnityEngine.UI.Button> ().interactable = false;
+			buttonList [pos].interactable = false;
 		else
-			buttonList [pos].GetComponent<UnityEngine.UI.Button> ().interactable = true;
+			buttonList [pos].interactable = true;
 	}
 
 	// 미래 엔딩으로 넘어가는 조건 체크.
