@@ -143,7 +143,7 @@ public class GameManager : SA.Common.Pattern.Singleton<GameManager> {
 		before.pollution = current.pollution;
 	}
 	
-	public void crowdControl() { // 군중통제
+	public void disasterControl() {
 		if(turn < 30) return;
 		
 		accumulateTurn++;

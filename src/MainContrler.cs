@@ -136,9 +136,9 @@ public class MainContrler : MonoBehaviour
 		// The turn advances before the level, save and planet checks, so those see the new turn
 		// number.
 		passiveTurn ();
-		status.crowdControl ();	// 인구가 음수가 되는 것 방지
+		status.disasterControl ();
 		disContrler.checkCondition ();	// 재난 발생 상태 확인
-		// Level-up is checked after disasters and crowdControl have changed population, so the
+		// Level-up is checked after disasterControl has changed population, so the
 		// population thresholds use this turn's final value.
 		checkLevelUp ();
 		checkAbilityUnit (list);
@@ -482,54 +482,54 @@ public class MainContrler : MonoBehaviour
         float protection = this.status.ability.protection;
         float shield = this.status.ability.shield;
         float safety = this.status.ability.safety;
-        bool supplyActive, armyActive, envActive, publicActive, buyFoodActive, sellFoodActive, cleanUpActive;
+        bool supplyDisabled, armyDisabled, envDisabled, publicDisabled, buyFoodDisabled, sellFoodDisabled, cleanUpDisabled;
 
         if (status.checkBeginner())
         {
-            armyActive = (money - (95.0f * level / 1.10f + protection * 0.039f)) <= 0
+            armyDisabled = (money - (95.0f * level / 1.10f + protection * 0.039f)) <= 0
                            || (food - (95.0f * level / 1.08f + protection * 0.031f)) <= 0;
-            supplyActive = (money - (180.0f * level / 1.08f + shield * 0.65f)) <= 0
+            supplyDisabled = (money - (180.0f * level / 1.08f + shield * 0.65f)) <= 0
                             || (food - (70.0f * level / 1.1f + shield * 0.65f)) <= 0;
-            envActive = (money - (80.0f * level / 1.05f + env * 0.05f)) < 0;
-            publicActive = (money - (80.0f * level / 1.05f + safety * 0.05f)) < 0;
-            buyFoodActive = (money < 100.0f);
-            sellFoodActive = (food < 50.0f);
-            cleanUpActive = (money < 100.0f * level / 2f);
+            envDisabled = (money - (80.0f * level / 1.05f + env * 0.05f)) < 0;
+            publicDisabled = (money - (80.0f * level / 1.05f + safety * 0.05f)) < 0;
+            buyFoodDisabled = (money < 100.0f);
+            sellFoodDisabled = (food < 50.0f);
+            cleanUpDisabled = (money < 100.0f * level / 2f);
         }
         else if (status.checkHard())
         {
-            armyActive = (money - (95.0f * level / 1.10f + protection * 0.039f)) <= 0
+            armyDisabled = (money - (95.0f * level / 1.10f + protection * 0.039f)) <= 0
                            || (food - (95.0f * level / 1.08f + protection * 0.031f)) <= 0;
-            supplyActive = (money - (180.0f * level / 1.08f + shield * 0.65f)) <= 0
+            supplyDisabled = (money - (180.0f * level / 1.08f + shield * 0.65f)) <= 0
                             || (food - (70.0f * level / 1.1f + shield * 0.65f)) <= 0;
-            envActive = (money - (80.0f * level / 1.05f + env * 0.05f)) < 0;
-            publicActive = (money - (80.0f * level / 1.05f + safety * 0.05f)) < 0;
-            buyFoodActive = (money < 100.0f);
-            sellFoodActive = (food < 50.0f);
-            cleanUpActive = (money < 100.0f * level / 2f);
+            envDisabled = (money - (80.0f * level / 1.05f + env * 0.05f)) < 0;
+            publicDisabled = (money - (80.0f * level / 1.05f + safety * 0.05f)) < 0;
+            buyFoodDisabled = (money < 100.0f);
+            sellFoodDisabled = (food < 50.0f);
+            cleanUpDisabled = (money < 100.0f * level / 2f);
         }
         else
         {
-            armyActive = (money - (95.0f * level / 1.10f + protection * 0.039f)) <= 0
+            armyDisabled = (money - (95.0f * level / 1.10f + protection * 0.039f)) <= 0
                         || (food - (95.0f * level / 1.08f + protection * 0.031f)) <= 0;
-            supplyActive = (money - (180.0f * level / 1.08f + shield * 0.65f)) <= 0
+            supplyDisabled = (money - (180.0f * level / 1.08f + shield * 0.65f)) <= 0
                             || (food - (70.0f * level / 1.1f + shield * 0.65f)) <= 0;
-            envActive = (money - (80.0f * level / 1.05f + env * 0.05f)) < 0;
-            publicActive = (money - (80.0f * level / 1.05f + safety * 0.05f)) < 0;
-            buyFoodActive = (money < 100.0f);
-            sellFoodActive = (food < 50.0f);
-            cleanUpActive = (money < 100.0f * level / 2f);
+            envDisabled = (money - (80.0f * level / 1.05f + env * 0.05f)) < 0;
+            publicDisabled = (money - (80.0f * level / 1.05f + safety * 0.05f)) < 0;
+            buyFoodDisabled = (money < 100.0f);
+            sellFoodDisabled = (food < 50.0f);
+            cleanUpDisabled = (money < 100.0f * level / 2f);
         }
 
         // Positions 2 to 8 are actionList indices, so they depend on the button order in
         // buttonList.
-        buttonInteractive(armyActive, 2);
-        buttonInteractive(supplyActive, 3);
-        buttonInteractive(envActive, 4);
-        buttonInteractive(publicActive, 5);
-        buttonInteractive(buyFoodActive, 6);
-        buttonInteractive(sellFoodActive, 7);
-        buttonInteractive(cleanUpActive, 8);
+        buttonInteractive(armyDisabled, 2);
+        buttonInteractive(supplyDisabled, 3);
+        buttonInteractive(envDisabled, 4);
+        buttonInteractive(publicDisabled, 5);
+        buttonInteractive(buyFoodDisabled, 6);
+        buttonInteractive(sellFoodDisabled, 7);
+        buttonInteractive(cleanUpDisabled, 8);
     }
 
     void levelUpButtonCheck ()
@@ -577,9 +577,9 @@ public class MainContrler : MonoBehaviour
 		feedback.transform.parent.GetComponent<Animator> ().Play (0);
 	}
 
-	void buttonInteractive (bool active, int pos)
+	void buttonInteractive (bool disabled, int pos)
 	{
-		if (active)
+		if (disabled)
 			buttonList [pos].interactable = false;
 		else
 			buttonList [pos].interactable = true;
