@@ -163,13 +163,13 @@ public class AlarmModal : MonoBehaviour
 
     void checkArrow() // 화살표 이용 여부 검사
     {
-        bool DecreaseNotZero = usingShieldCount > 0;
+        bool canDecrease = usingShieldCount > 0;
         // Increasing is allowed only while shields remain and some effect is left.
-        bool IncreaseNotZero = usingShieldCount < status.ability.shield && effectScaleNum > 0;
-        DecreaseArrow.interactable = DecreaseNotZero;
-        Decrease10Arrow.interactable = DecreaseNotZero;
-        IncreaseArrow.interactable = IncreaseNotZero;
-        Increase10Arrow.interactable = IncreaseNotZero;
+        bool canIncrease = usingShieldCount < status.ability.shield && effectScaleNum > 0;
+        DecreaseArrow.interactable = canDecrease;
+        Decrease10Arrow.interactable = canDecrease;
+        IncreaseArrow.interactable = canIncrease;
+        Increase10Arrow.interactable = canIncrease;
     }
 
     /// <summary>
